@@ -1,0 +1,6 @@
+public enum RackMoveDir
+{
+    none = 0,
+    horizontal = 1,
+    vertical = 2
+}

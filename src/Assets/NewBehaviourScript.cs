@@ -1,0 +1,95 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class NewBehaviourScript : MonoBehaviour
+{
+
+    public Image BGImage;
+
+    bool BGChangeFlag = false;
+    const float colorChangeValue = 0.8f;
+    const float colorChangeValue2 = 2f;
+    float colorAlphaValue;
+    bool showFlag = true;
+
+    System.DateTime time_new = System.DateTime.Now;
+    System.DateTime time_new1 = System.DateTime.Now;
+    System.TimeSpan timeSpanValue;
+    void Start()
+    {
+
+    }
+
+    void Update()
+    {
+        if (BGChangeFlag)
+        {
+            if (showFlag)
+            {
+                if (BGImage.color.a >= 0.5f)
+                {
+                    colorAlphaValue = BGImage.color.a + colorChangeValue2 * Time.deltaTime;
+                }
+                else
+                {
+                    colorAlphaValue = BGImage.color.a + colorChangeValue * Time.deltaTime;
+                    if (colorAlphaValue >= 0.5f)
+                    {
+                        time_new1 = System.DateTime.Now;
+                        timeSpanValue = time_new1 - time_new;
+                        print(string.Format("show0 time:{0}", timeSpanValue.TotalMilliseconds));
+                    }
+                }
+                if (colorAlphaValue >= 1)
+                {
+                    colorAlphaValue = 1;
+                    BGChangeFlag = false;
+                    time_new1 = System.DateTime.Now;
+                    timeSpanValue = time_new1 - time_new;
+                    print(string.Format("show time:{0}", timeSpanValue.TotalMilliseconds));
+                }
+                BGImage.color = new Color(BGImage.color.r, BGImage.color.g, BGImage.color.b, colorAlphaValue);
+                print(string.Format("show BGImage.color.a:{0},deltaTime:{1}", BGImage.color.a, Time.deltaTime));
+            }
+            else
+            {
+                if (BGImage.color.a <= 0.5f)
+                {
+                    colorAlphaValue = BGImage.color.a - colorChangeValue2 * Time.deltaTime;
+                }
+                else
+                {
+                    colorAlphaValue = BGImage.color.a - colorChangeValue * Time.deltaTime;
+                    if (colorAlphaValue <= 0.5f)
+                    {
+                        time_new1 = System.DateTime.Now;
+                        timeSpanValue = time_new1 - time_new;
+                        print(string.Format("hide0 time:{0}", timeSpanValue.TotalMilliseconds));
+                    }
+                }
+                if (colorAlphaValue <= 0)
+                {
+                    colorAlphaValue = 0;
+                    BGChangeFlag = false;
+                    BGImage.color = new Color(BGImage.color.r, BGImage.color.g, BGImage.color.b, colorAlphaValue);
+                    print(string.Format("hide BGImage.color.a:{0},deltaTime:{1}", BGImage.color.a, Time.deltaTime));
+                    BGImage.gameObject.SetActive(false);
+                    time_new1 = System.DateTime.Now;
+                    timeSpanValue = time_new1 - time_new;
+                    print(string.Format("hide time:{0}", timeSpanValue.TotalMilliseconds));
+                }
+                else
+                {
+                    BGImage.color = new Color(BGImage.color.r, BGImage.color.g, BGImage.color.b, colorAlphaValue);
+                    print(string.Format("hide BGImage.color.a:{0},deltaTime:{1}", BGImage.color.a, Time.deltaTime));
+                }
+
+            }
+        }
+    }
+    public void BtnClickTest()
+    {
+        PlayerPrefs.DeleteAll();
+        print("DeleteAll Success");
+    }
+}
