@@ -46,7 +46,7 @@ public class RackManager : MonoBehaviour {
 
 	private void FixedUpdate ()
     {
-        if(moveFlag == true && GameInfo.nowGameState == GameStateType.gameRun)
+        if(moveFlag == true && GameInfo.nowGameState == GameInfo.GameState.Normal)
         {
             RackMove();
         }

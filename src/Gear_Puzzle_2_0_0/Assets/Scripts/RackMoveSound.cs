@@ -7,7 +7,7 @@ public class RackMoveSound : MonoBehaviour {
 
 	private void Update ()
     {
-		if(GameInfo.nowGameState != GameStateType.gameRun)
+		if(GameInfo.nowGameState != GameInfo.GameState.Normal)
         {           
             if(GetComponent<AudioSource>().isPlaying == true)
             {
@@ -20,7 +20,7 @@ public class RackMoveSound : MonoBehaviour {
 
     public void AddMovingRack(GameObject rackObj)
     {
-        if (GameInfo.nowGameState != GameStateType.gameRun)
+        if (GameInfo.nowGameState != GameInfo.GameState.Normal)
         {
             if (GetComponent<AudioSource>().isPlaying == true)
             {
@@ -46,7 +46,7 @@ public class RackMoveSound : MonoBehaviour {
 
     public void RemoveMovingRack(GameObject rackObj)
     {
-        if (GameInfo.nowGameState != GameStateType.gameRun)
+        if (GameInfo.nowGameState != GameInfo.GameState.Normal)
         {
             if (GetComponent<AudioSource>().isPlaying == true)
             {
