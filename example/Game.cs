@@ -26,6 +26,9 @@ public static class Game
         {
             Register();
         }
+        //a 4:3 screen
+        Screen.width = 1024;
+        Screen.height = 768;
         Player.Boot("LoadLevel");
     }
 
@@ -96,10 +99,6 @@ public static class Game
 
     static void Register()
     {
-        //a 4:3 screen
-        Screen.width = 1024;
-        Screen.height = 768;
-
         GameObject ui = Obj("UI", 0, 0);
         Sound(ui, "Click", 0.2f);
         LevelChange levelChange = ui.AddComponent<LevelChange>();
