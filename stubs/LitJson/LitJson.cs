@@ -28,8 +28,16 @@ namespace LitJson
             set
             {
                 items = items ?? new List<KeyValuePair<string, JsonData>>();
-                items.RemoveAll(item => item.Key == key);
-                items.Add(new KeyValuePair<string, JsonData>(key, value));
+                int index = items.FindIndex(item => item.Key == key);
+                var entry = new KeyValuePair<string, JsonData>(key, value);
+                if (index < 0)
+                {
+                    items.Add(entry);
+                }
+                else
+                {
+                    items[index] = entry;
+                }
             }
         }
 

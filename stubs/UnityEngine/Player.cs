@@ -9,7 +9,7 @@ namespace UnityEngine
 {
     public static class Player
     {
-        public const float frameTime = 0.02f;
+        internal const float frameTime = 0.02f;
         //scene builders and Resources, registered by the host as Unity reads them from its files
         public static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
         public static readonly Dictionary<string, Object> resources = new Dictionary<string, Object>();
