@@ -88,6 +88,14 @@ public class JobTests : GameTest
         Game.Do("click PowerGear2");
         Player.Run(0.1f);
         Assert.True(freeGear1.GetRotateFlag && freeGear1.GetRotateAngle > 0);
+        freeGear2.transform.position = new Vector3(-5.4f, 0.9f, 0);
+        Player.Run(0.1f);
+        Assert.Same(freeGear1.gameObject, freeGear2.freeGearPowerObj);
+        Assert.Contains(freeGear2.gameObject, freeGear1.passiveObjList);
+        freeGear2.transform.position = new Vector3(-3, -0.5f, 0);
+        Player.Run(0.1f);
+        Assert.False(freeGear2.GetRotateFlag);
+        Assert.Empty(freeGear1.passiveObjList);
     }
 
     [Fact]

@@ -198,6 +198,10 @@ public class GearManager : MonoBehaviour
                     {
                         ResetGear(false);
                         freeGearPowerObj = null;
+                        if (collision.gameObject.tag == "Gear" && collision.gameObject.GetComponent<GearManager>().gearType == GearType.free)
+                        {
+                            collision.gameObject.GetComponent<GearManager>().ChangePassiveObjList(2, gameObject);
+                        }
                     }
                     break;
             }
