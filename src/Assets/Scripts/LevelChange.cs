@@ -113,7 +113,7 @@ public class LevelChange : MonoBehaviour
         GameInfo.ChangeGameState(GameInfo.GameState.ChangeLevel);
         HideGameNameLogo();
         PlayUIAudio();
-        if (GameInfo.levelValue < 15)
+        if (GameInfo.levelValue < GameInfo.levelMaxValue)
         {
             GameInfo.levelValue++;
         }
@@ -137,7 +137,7 @@ public class LevelChange : MonoBehaviour
         }
         else
         {
-            GameInfo.levelValue = 15;
+            GameInfo.levelValue = GameInfo.levelMaxValue;
         }
         SceneManager.LoadSceneAsync("LoadLevel");
         GameInfo.SavePlayerNowLevelInfo();

@@ -166,7 +166,7 @@ public class LevelManager : MonoBehaviour
 
         if (GameInfo.nowGameState == GameInfo.GameState.Win)
         {
-            if (GameInfo.levelValue < 15)
+            if (GameInfo.levelValue < GameInfo.levelMaxValue)
             {
                 GameInfo.levelValue++;
             }

@@ -27,7 +27,7 @@ public class BGMManager : MonoBehaviour {
         }
         else
         {
-            longBGMCRandomIndex = UnityEngine.Random.Range(0, 2);   //开0、1
+            longBGMCRandomIndex = UnityEngine.Random.Range(0, longBGMCount);   //开0、1
         }
         targetBGMSoundObj = longBGMCRandomIndex == 0 ? Resources.Load<GameObject>("BGMObj0") : Resources.Load<GameObject>("BGMObj1");
         if (targetBGMSoundObj != null)

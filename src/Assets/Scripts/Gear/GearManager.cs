@@ -45,7 +45,7 @@ public class GearManager : MonoBehaviour
             case GearSize.small:
                 if (gearType == GearType.power)
                 {
-                    rotateAngle = powerGearClockWiseFlag ? -90 : smallRotateAngle;
+                    rotateAngle = powerGearClockWiseFlag ? -smallRotateAngle : smallRotateAngle;
                 }
                 else
                 {
@@ -55,7 +55,7 @@ public class GearManager : MonoBehaviour
             case GearSize.big:
                 if (gearType == GearType.power)
                 {
-                    rotateAngle = powerGearClockWiseFlag ? -45 : bigRotateAngle;
+                    rotateAngle = powerGearClockWiseFlag ? -bigRotateAngle : bigRotateAngle;
                 }
                 else
                 {
