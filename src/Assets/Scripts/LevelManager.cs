@@ -65,7 +65,7 @@ public class LevelManager : MonoBehaviour
                     if (allLightObj[i] != null)
                     {
                         allLightObj[i].GetComponent<LightManager>().InitLight(LightStateChange);
-                        LightInfo allLightTemp = new LightInfo(); ;
+                        LightInfo allLightTemp = new LightInfo();
                         allLightTemp.lightObj = allLightObj[i];
                         allLightTemp.lightOpenFlag = false;
 
@@ -84,12 +84,10 @@ public class LevelManager : MonoBehaviour
 
     private void ChangeCameraSize()
     {
-        float screenH = Screen.height;
-
         float cameraSizeH = GetComponent<Camera>().orthographicSize;
         float cameraSizeW = cameraSizeH * 2 * 16 / 9;
 
-        float screenW = ((float)Screen.width / (float)Screen.height); 
+        float screenW = (float)Screen.width / Screen.height;
         float sizeW = cameraSizeH * 2 * screenW;
 
         if (sizeW < cameraSizeW)

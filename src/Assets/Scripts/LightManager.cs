@@ -20,7 +20,7 @@ public class LightManager : MonoBehaviour
                 if (allMoveSwitchObj[i] != null)
                 {
                     allMoveSwitchObj[i].GetComponent<TargetPointOffset>().InitTargetPoint(SwitchGetPoint);
-                    MoveSwitchInfo allSwitchTemp = new MoveSwitchInfo(); ;
+                    MoveSwitchInfo allSwitchTemp = new MoveSwitchInfo();
                     allSwitchTemp.switchObj = allMoveSwitchObj[i];
                     allSwitchTemp.objCloseFlag = false;
 
