@@ -12,8 +12,8 @@ public class NewBehaviourScript : MonoBehaviour
     float colorAlphaValue;
     bool showFlag = true;
 
-    System.DateTime time_new = System.DateTime.Now;
-    System.DateTime time_new1 = System.DateTime.Now;
+    System.DateTime startTime = System.DateTime.Now;
+    System.DateTime nowTime = System.DateTime.Now;
     System.TimeSpan timeSpanValue;
     void Start()
     {
@@ -35,8 +35,8 @@ public class NewBehaviourScript : MonoBehaviour
                     colorAlphaValue = BGImage.color.a + colorChangeValue * Time.deltaTime;
                     if (colorAlphaValue >= 0.5f)
                     {
-                        time_new1 = System.DateTime.Now;
-                        timeSpanValue = time_new1 - time_new;
+                        nowTime = System.DateTime.Now;
+                        timeSpanValue = nowTime - startTime;
                         print(string.Format("show0 time:{0}", timeSpanValue.TotalMilliseconds));
                     }
                 }
@@ -44,8 +44,8 @@ public class NewBehaviourScript : MonoBehaviour
                 {
                     colorAlphaValue = 1;
                     BGChangeFlag = false;
-                    time_new1 = System.DateTime.Now;
-                    timeSpanValue = time_new1 - time_new;
+                    nowTime = System.DateTime.Now;
+                    timeSpanValue = nowTime - startTime;
                     print(string.Format("show time:{0}", timeSpanValue.TotalMilliseconds));
                 }
                 BGImage.color = new Color(BGImage.color.r, BGImage.color.g, BGImage.color.b, colorAlphaValue);
@@ -62,8 +62,8 @@ public class NewBehaviourScript : MonoBehaviour
                     colorAlphaValue = BGImage.color.a - colorChangeValue * Time.deltaTime;
                     if (colorAlphaValue <= 0.5f)
                     {
-                        time_new1 = System.DateTime.Now;
-                        timeSpanValue = time_new1 - time_new;
+                        nowTime = System.DateTime.Now;
+                        timeSpanValue = nowTime - startTime;
                         print(string.Format("hide0 time:{0}", timeSpanValue.TotalMilliseconds));
                     }
                 }
@@ -74,8 +74,8 @@ public class NewBehaviourScript : MonoBehaviour
                     BGImage.color = new Color(BGImage.color.r, BGImage.color.g, BGImage.color.b, colorAlphaValue);
                     print(string.Format("hide BGImage.color.a:{0},deltaTime:{1}", BGImage.color.a, Time.deltaTime));
                     BGImage.gameObject.SetActive(false);
-                    time_new1 = System.DateTime.Now;
-                    timeSpanValue = time_new1 - time_new;
+                    nowTime = System.DateTime.Now;
+                    timeSpanValue = nowTime - startTime;
                     print(string.Format("hide time:{0}", timeSpanValue.TotalMilliseconds));
                 }
                 else

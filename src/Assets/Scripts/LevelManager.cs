@@ -87,12 +87,12 @@ public class LevelManager : MonoBehaviour
         float cameraSizeH = GetComponent<Camera>().orthographicSize;
         float cameraSizeW = cameraSizeH * 2 * 16 / 9;
 
-        float screenW = (float)Screen.width / Screen.height;
-        float sizeW = cameraSizeH * 2 * screenW;
+        float screenAspect = (float)Screen.width / Screen.height;
+        float sizeW = cameraSizeH * 2 * screenAspect;
 
         if (sizeW < cameraSizeW)
         {
-            cameraSizeH = cameraSizeW / (2 * screenW);
+            cameraSizeH = cameraSizeW / (2 * screenAspect);
             GetComponent<Camera>().orthographicSize = cameraSizeH;
 
         }

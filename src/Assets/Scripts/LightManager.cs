@@ -39,7 +39,7 @@ public class LightManager : MonoBehaviour
     /// </summary>
     private void SwitchGetPoint(GameObject targetObj, bool flag)
     {
-        bool tempFlag = true;
+        bool allSwitchCloseFlag = true;
         for (int i = 0; i < allMoveSwitch.Length; i++)
         {
             if (allMoveSwitch[i].switchObj == targetObj)
@@ -49,11 +49,11 @@ public class LightManager : MonoBehaviour
 
             if (!allMoveSwitch[i].objCloseFlag)
             {
-                tempFlag = false;
+                allSwitchCloseFlag = false;
             }
         }
 
-        if (tempFlag)
+        if (allSwitchCloseFlag)
         {
             foreach (GameObject item in allLightLine)
             {
@@ -74,7 +74,7 @@ public class LightManager : MonoBehaviour
 
     public void LightLineMoveFinish()
     {
-        bool tempFlag = true;
+        bool allLineMoveFinishFlag = true;
 
         foreach (GameObject item in allLightLine)
         {
@@ -82,13 +82,13 @@ public class LightManager : MonoBehaviour
             {
                 if(!item.GetComponent<LightLineMove>().GetLineMoveFinishFlag)
                 {
-                    tempFlag = false;
+                    allLineMoveFinishFlag = false;
                     break;
                 }
             }
         }
 
-        if (tempFlag)
+        if (allLineMoveFinishFlag)
         {
             lightStateChange(this.gameObject, true);
         }

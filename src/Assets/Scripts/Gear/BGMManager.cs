@@ -12,7 +12,7 @@ public class BGMManager : MonoBehaviour {
 
     private const int longBGMCount = 2;
 
-    private int longBGMCRandomIndex;
+    private int longBGMIndex;
     void Start ()
     {
         StartCoroutine(WaitForLoadBGMObj(0.1f));
@@ -23,13 +23,13 @@ public class BGMManager : MonoBehaviour {
         yield return new WaitForSeconds(waitTime);
         if (GameInfo.playerMaxActivedLevelValue <= 10)
         {
-            longBGMCRandomIndex = 0;
+            longBGMIndex = 0;
         }
         else
         {
-            longBGMCRandomIndex = UnityEngine.Random.Range(0, longBGMCount);   //开0、1
+            longBGMIndex = UnityEngine.Random.Range(0, longBGMCount);   //开0、1
         }
-        targetBGMSoundObj = longBGMCRandomIndex == 0 ? Resources.Load<GameObject>("BGMObj0") : Resources.Load<GameObject>("BGMObj1");
+        targetBGMSoundObj = longBGMIndex == 0 ? Resources.Load<GameObject>("BGMObj0") : Resources.Load<GameObject>("BGMObj1");
         if (targetBGMSoundObj != null)
         {
             GameObject obj = Instantiate(targetBGMSoundObj);

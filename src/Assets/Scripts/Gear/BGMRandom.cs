@@ -10,7 +10,7 @@ public class BGMRandom : MonoBehaviour {
     AudioSource randomBGMSource;
     int randomBGMCount;
 
-    int randomBGMCRandomIndex;
+    int randomBGMIndex;
 
     // Use this for initialization
     void Start ()
@@ -44,15 +44,15 @@ public class BGMRandom : MonoBehaviour {
     {
         try
         {
-            if (randomBGMCRandomIndex < randomBGMCount)
+            if (randomBGMIndex < randomBGMCount)
             {
-                randomBGMSource.clip = BGMRandomSoundArr[randomBGMCRandomIndex];
-                randomBGMCRandomIndex++;
+                randomBGMSource.clip = BGMRandomSoundArr[randomBGMIndex];
+                randomBGMIndex++;
             }
             else
             {
-                randomBGMCRandomIndex = 0;
-                randomBGMSource.clip = BGMRandomSoundArr[randomBGMCRandomIndex];
+                randomBGMIndex = 0;
+                randomBGMSource.clip = BGMRandomSoundArr[randomBGMIndex];
             }
             randomBGMSource.Play();
         }
@@ -65,8 +65,8 @@ public class BGMRandom : MonoBehaviour {
     {
         try
         {
-            randomBGMCRandomIndex = UnityEngine.Random.Range(0, randomBGMCount);
-            randomBGMSource.clip = BGMRandomSoundArr[randomBGMCRandomIndex];
+            randomBGMIndex = UnityEngine.Random.Range(0, randomBGMCount);
+            randomBGMSource.clip = BGMRandomSoundArr[randomBGMIndex];
             randomBGMSource.Play();
         }
         catch (Exception ex)

@@ -183,12 +183,12 @@ public class GameInfo : MonoBehaviour
             int hourValue = 0;
             int mmValue = 0;
             int ssValue = 0;
-            int totalSeconds2 = 0;
+            int remainSeconds = 0;
             hourValue = totalScore / 3600;
-            totalSeconds2 = totalScore - (hourValue * 3600);
-            mmValue = totalSeconds2 / 60;
-            totalSeconds2 -= (mmValue * 60);
-            ssValue = totalSeconds2;
+            remainSeconds = totalScore - (hourValue * 3600);
+            mmValue = remainSeconds / 60;
+            remainSeconds -= (mmValue * 60);
+            ssValue = remainSeconds;
             str = string.Format("{0}:{1}:{2}", hourValue.ToString("00"), mmValue.ToString("00"), ssValue.ToString("00"));
         }
         return str;
@@ -276,12 +276,12 @@ public class GameInfo : MonoBehaviour
             int hourValue = 0;
             int mmValue = 0;
             int ssValue = 0;
-            int totalSeconds2 = 0;
+            int remainSeconds = 0;
             hourValue = totalScore / 3600;
-            totalSeconds2 = totalScore - (hourValue * 3600);
-            mmValue = totalSeconds2 / 60;
-            totalSeconds2 -= (mmValue * 60);
-            ssValue = totalSeconds2;
+            remainSeconds = totalScore - (hourValue * 3600);
+            mmValue = remainSeconds / 60;
+            remainSeconds -= (mmValue * 60);
+            ssValue = remainSeconds;
             str = string.Format("{0}:{1}:{2}", hourValue.ToString("00"), mmValue.ToString("00"), ssValue.ToString("00"));
         }
         return str;
